@@ -24,6 +24,7 @@ public class AchievementsController
         PlayGamesPlatform.DebugLogEnabled = true;
         // Activate the Google Play Games platform
         PlayGamesPlatform.Activate();
+        SignIn();
 
         var btn = achievement.GetComponent<Button>();
         btn.onClick.AddListener(() => ShowAchievements());
@@ -235,6 +236,8 @@ public class MenuBarUpperController
         {
             GenerateVisualAnimation(e);
         };
+        simpleRewardController = new SimpleRewardController(bar.transform.GetChild(2).gameObject);
+        simpleRewardController.RewardEvent += (object o, RewardEvent e) => GenerateVisualAnimation(e);
         var initMenu = GameObject.FindObjectOfType<Init_Menu>();
         initMenu.StartCoroutine(UpdateMissionButton(bar.transform.GetChild(0).GetChild(0).GetChild(4).GetComponent<CanvasGroup>()));
 
