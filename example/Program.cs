@@ -6,17 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-SceneManager.Register("Main", () =>
-{
-    new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-    new GameObject("GoogleAnalytics") { tag = "GoogleAnalytics" }.AddComponent<GoogleAnalyticsV4>();
-    new GameObject("Init_Menu").AddComponent<Init_Menu>().timeServer = Environment.GetEnvironmentVariable("TIME_SERVER");
-});
-SceneManager.Register("Game", () =>
-{
-    new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-    new GameObject("Init_Game").AddComponent<Init_Game>();
-});
+Scenes.Register(Environment.GetEnvironmentVariable("TIME_SERVER"));
 var quit = false;
 Application.quitting += () => quit = true;
 SceneManager.LoadScene("Main");
