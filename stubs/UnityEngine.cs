@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0)
         {
             if (t > 0) EngineLoop.Later(t, () => Destroy(obj));
-            else (obj as GameObject ?? (obj as Component)?.gameObject)?.Kill();
+            else (obj as GameObject)?.Kill();
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
