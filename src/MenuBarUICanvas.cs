@@ -125,7 +125,7 @@ public class CollectionMenuController : ViewMenuBarModal
             panel.transform.SetParent(collection.transform);
             panel.transform.localScale = Vector3.one;
             var codes = deck.Select(p => p.Key).ToList();
-            var owned = codes.Where(c => ManagerStore.dataStore.simpleCardCodes.Contains(c) || ManagerStore.dataStore.premiumCardCodes.Contains(c)).ToList();
+            var owned = codes.Except(RewardHelper.NoRepeatsDataStore(codes)).ToList();
             panel.transform.GetChild(0).GetComponent<Text>().text = deck.Key.styleDeck;
             panel.transform.GetChild(1).GetComponent<Text>().text = $"{owned.Count}/{codes.Count}";
             foreach (var code in owned)
@@ -133,7 +133,7 @@ public class CollectionMenuController : ViewMenuBarModal
                 var card = ViewController.GetPrefab("Prefab/UI/Collection/Card");
                 card.transform.SetParent(panel.transform.GetChild(2));
                 card.transform.localScale = Vector3.one;
-                card.GetComponent<Image>().sprite = ViewController.GetSprite(CardViewHelper.GetStringPath(deck.Key.styleDeck) + "/" + deck.First(p => p.Key == code).Value.itemBlock.pathImage);
+                card.GetComponent<Image>().sprite = ViewController.GetSprite(CardViewHelper.GetStringPath(deck.Key.styleDeck) + "/" + CollectionHelper.allItemBlocks[code].itemBlock.pathImage);
                 // Child 0 is the "new" mark.
                 card.transform.GetChild(0).gameObject.SetActive(unseen.Contains(code));
             }
