@@ -119,17 +119,29 @@ public class AchievementsController
                     }
                     Social.ReportProgress(achievements[i].id, 100f, (bool success) =>
                     {
-                        // The flag is set in the callback whatever the success value is, so a
-                        // failed report is not retried.
-                        PlayerPrefs.SetInt(achievement.id, 1);
+                        // The flag is set only on success, so a failed report is retried.
+                        if (success)
+                        {
+                            PlayerPrefs.SetInt(achievement.id, 1);
+                        }
                     });
                     continue;
                 }
                 // For this id, local progress is counted and the achievement is reported as
-                // complete once the count reaches its goal, instead of incrementing on the server.
-                if (id.Equals("YOUR_ACHIEVEMENT_ID_08") && UpdateProgress(PlayerPrefs.GetInt(id), achievements[i]))
+                // complete once the count reaches its goal, instead of incrementing on the server; a
+                // failed report steps the count back, so the next call reports again.
+                if (id.Equals("YOUR_ACHIEVEMENT_ID_08"))
                 {
-                    Social.ReportProgress(achievements[i].id, 100f, (bool success) => { });
+                    if (UpdateProgress(PlayerPrefs.GetInt(id), achievements[i]))
+                    {
+                        Social.ReportProgress(achievements[i].id, 100f, (bool success) =>
+                        {
+                            if (!success)
+                            {
+                                PlayerPrefs.SetInt(achievement.id, achievement.goal - 1);
+                            }
+                        });
+                    }
                     continue;
                 }
 

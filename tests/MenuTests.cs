@@ -120,8 +120,9 @@ public class MenuTests
         var bar = Play.StartMain().menuBarController.menuBarUICanvas;
         AchievementsController.UnlockAchievement("YOUR_ACHIEVEMENT_ID_01");
         AchievementsController.UnlockAchievement("YOUR_ACHIEVEMENT_ID_05");
+        for (int i = 0; i < 10; i++) AchievementsController.UnlockAchievement("YOUR_ACHIEVEMENT_ID_08");
         Play.Click("MenuBar/3");
-        Assert.Contains("Achievements: YOUR_ACHIEVEMENT_ID_01 100, YOUR_ACHIEVEMENT_ID_05 1", Play.output.ToString());
+        Assert.Contains("Achievements: YOUR_ACHIEVEMENT_ID_01 100, YOUR_ACHIEVEMENT_ID_05 1, YOUR_ACHIEVEMENT_ID_08 100", Play.output.ToString());
         Assert.Equal(2, bar.currentIndex);
         Play.output.GetStringBuilder().Clear();
         Play.Click("Bar Upper/3");
