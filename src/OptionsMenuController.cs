@@ -87,14 +87,14 @@ public class OptionsMenuController : ViewMenuBarModal
         });
 
         //NumberOfTypes
-        var LyayoutBtns = optionsPanel.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(0).GetChild(1);
-        var buttonOne = LyayoutBtns.GetChild(0).GetComponent<Button>();
-        var buttonTwo = LyayoutBtns.GetChild(1).GetComponent<Button>();
-        var buttonThree = LyayoutBtns.GetChild(2).GetComponent<Button>();
-        var buttonFour = LyayoutBtns.GetChild(3).GetComponent<Button>();
+        var layoutButtons = optionsPanel.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(0).GetChild(1);
+        var buttonOne = layoutButtons.GetChild(0).GetComponent<Button>();
+        var buttonTwo = layoutButtons.GetChild(1).GetComponent<Button>();
+        var buttonThree = layoutButtons.GetChild(2).GetComponent<Button>();
+        var buttonFour = layoutButtons.GetChild(3).GetComponent<Button>();
         // Repaints the four type buttons so only the one matching numberOfTypes uses the active
         // sprite; a value outside 1 to 4 leaves all sprites unchanged.
-        SelectActive selecActive = () =>
+        SelectActive selectActive = () =>
         {
             switch (GlobalSettings.numberOfTypes)
             {
@@ -125,31 +125,31 @@ public class OptionsMenuController : ViewMenuBarModal
             }
         };
         // Called once before any click so the current setting is highlighted when the panel opens.
-        selecActive();
+        selectActive();
         buttonOne.onClick.AddListener(() =>
         {
-            // The setting is written before selecActive runs, because the repaint reads
+            // The setting is written before selectActive runs, because the repaint reads
             // GlobalSettings.numberOfTypes rather than the clicked button.
             GlobalSettings.numberOfTypes = 1;
-            selecActive();
+            selectActive();
             SoundsMenuController.MenuButton();
         });
         buttonTwo.onClick.AddListener(() =>
         {
             GlobalSettings.numberOfTypes = 2;
-            selecActive();
+            selectActive();
             SoundsMenuController.MenuButton();
         });
         buttonThree.onClick.AddListener(() =>
         {
             GlobalSettings.numberOfTypes = 3;
-            selecActive();
+            selectActive();
             SoundsMenuController.MenuButton();
         });
         buttonFour.onClick.AddListener(() =>
         {
             GlobalSettings.numberOfTypes = 4;
-            selecActive();
+            selectActive();
             SoundsMenuController.MenuButton();
         });
 
