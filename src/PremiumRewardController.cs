@@ -92,7 +92,7 @@ public class PremiumRewardController
         codes = RewardHelper.NoRepeatsDataStore(codes);
         if (RewardEvent != null)
             RewardEvent(this, new RewardEvent { Codes = codes, typeReward = TypeReward.Premium});
-        var isActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
+        var previousActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
         // One coin for each of the three codes that was already owned, e.g. one new card gives 2
         // coins.
         ManagerStore.dataStore.coins += 3 - codes.Count;
@@ -101,7 +101,7 @@ public class PremiumRewardController
         var actualActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
         // Counting active decks before and after adding cards shows whether this reward completed
         // a deck.
-        if (actualActivated > isActivated)
+        if (actualActivated > previousActivated)
         {
             Mission.MissionHelper.AddValueMission(Mission.MissionEnum.GeneralModel_Unlock3Decks, 1);
         }

@@ -63,14 +63,14 @@ public class SimpleRewardController
         codes = RewardHelper.NoRepeatsDataStore(codes);
         if (RewardEvent != null)
             RewardEvent(this, new RewardEvent { Codes = codes, typeReward = TypeReward.Simple});
-        var isActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
+        var previousActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
         // One coin instead of the card when the drawn code is already owned, since codes is then
         // empty.
         ManagerStore.dataStore.coins += 1 - codes.Count;
         ManagerStore.dataStore.AddPremiumCardCodes(premiumCards);
         ManagerStore.dataStore.AddSimpleCardCodes(simpleCards);
         var actualActivated = CollectionHelper.CountDeckActives(ManagerStore.dataStore.simpleCardCodes, ManagerStore.dataStore.premiumCardCodes);
-        if (actualActivated > isActivated)
+        if (actualActivated > previousActivated)
         {
             Mission.MissionHelper.AddValueMission(Mission.MissionEnum.GeneralModel_Unlock3Decks, 1);
         }
@@ -92,10 +92,10 @@ public class SimpleRewardController
     bool FinishedTime()
     {
         TimeSpan counter = ManagerStore.dataStore.lastSimpleReward - TimeManager.instance.getTime();
-        double diffDays = counter.TotalSeconds;
+        double diffSeconds = counter.TotalSeconds;
         // Ready when the stored time is reached and server time is known, so a local clock cannot
         // unlock it.
-        return diffDays <= 0 && TimeManager.instance.isServerTimeObtained();
+        return diffSeconds <= 0 && TimeManager.instance.isServerTimeObtained();
     }
     void UpdateButton()
     {
