@@ -63,22 +63,22 @@ public class PremiumRewardController
         // dropped from the count and drawn again, so codes ends with three distinct entries.
         for (int i = 0; i < 3; i++)
         {
-            string sc;
+            string code;
             if (r.Next(0, 2) % 2 == 0)
             {
-                simpleCards.Add(sc = CollectionHelper.GetRandomCode(TypeReward.Simple, 1)[0]);
+                simpleCards.Add(code = CollectionHelper.GetRandomCode(TypeReward.Simple, 1)[0]);
             }
             else
             {
-                premiumCards.Add(sc = CollectionHelper.GetRandomCode(TypeReward.Premium, 1)[0]);
+                premiumCards.Add(code = CollectionHelper.GetRandomCode(TypeReward.Premium, 1)[0]);
             }
-            if (codes.Contains(sc))
+            if (codes.Contains(code))
             {
                 i--;
             }
             else
             {
-                codes.Add(sc);
+                codes.Add(code);
             }
 
         }
