@@ -89,7 +89,7 @@ public class MissionController
         var barImage = itemMission.transform.GetChild(7).GetChild(0).GetComponent<Image>();
         // Fill is count/goal, e.g. 3 of 5 gives 0.6; counts above the goal give more than 1, which
         // the image clamps.
-        barImage.fillAmount = (float)missionInformation.missionRecord.count / (float)missionInformation.goal.count;
+        barImage.fillAmount = (float)missionInformation.missionRecord.count / missionInformation.goal.count;
         var progressText = itemMission.transform.GetChild(7).GetChild(1).GetComponent<Text>();
         progressText.text = missionInformation.missionRecord.isObtained ? "claimed" : $"{missionInformation.missionRecord.count}/{ missionInformation.goal.count}";
         changeButton.onClick.AddListener(() =>
